@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class Boss_HP_Bar : MonoBehaviour
+{
+    
+}

@@ -1,0 +1,20 @@
+using TMPro;
+using UnityEngine;
+
+public class Main_GameManager : MonoBehaviour
+{
+    [SerializeField]
+    TMP_Text text_Gold;
+
+    void Start()
+    {
+        
+    }
+
+    // Update is called once per frame
+    void Update()
+    {
+        // Shows the coin count with grouping, e.g. 1234567 as "1,234,567" and 0 as "0".
+        text_Gold.text = DataManager.instance.coin.ToString("#,##0");
+    }
+}

@@ -1,0 +1,105 @@
+using System;
+using UnityEngine;
+
+/// <summary>
+/// An orbiting drone like DroneA, except that bullet damage comes from the synergy.
+/// </summary>
+public class WeaponScript_DroneX : MonoBehaviour
+{
+    [NonSerialized]
+    public Transform VFXs;
+    [NonSerialized]
+    public GameObject prefab_GuidedBullet;
+    [NonSerialized]
+    public Synergy synergy;
+    [NonSerialized]
+    public LayerMask playerLayer;
+    [NonSerialized]
+    public LayerMask enemyLayer;
+    [NonSerialized]
+    public float detectRadius;
+    [NonSerialized]
+    public Transform orbitTargetTransform;
+
+    public float orbitDistance = 5.0f;
+    public float orbitHeight = 3.0f;
+    public float rotateSpeed = 1.0f;
+    public bool isClockwise = true;
+
+    [SerializeField]
+    private Transform firePositionTransform;
+
+    private float angle;
+    [NonSerialized]
+    public bool isInited = false;
+
+    /// <summary>
+    /// Places the drone before its first frame. orbitTargetTransform must already be assigned,
+    /// otherwise this throws.
+    /// </summary>
+    void Start()
+    {
+        float x = Mathf.Cos(angle) * orbitDistance;
+        float z = Mathf.Sin(angle) * orbitDistance;
+        transform.position = orbitTargetTransform.position + new Vector3(x, orbitHeight, z);
+        // If orbitDistance were 0, this horizontal direction would be zero and LookRotation would
+        // have no direction to face.
+        Vector3 directionToTarget = transform.position - orbitTargetTransform.position;
+        directionToTarget.y = 0.0f;
+        // The -90° yaw turns the drone side-on to the centre, so it faces along its path.
+        Quaternion rotation = Quaternion.LookRotation(directionToTarget) * Quaternion.Euler(0.0f, -90.0f, 0.0f);
+        transform.rotation = rotation;
+        // isInited lets other code tell that the drone has been placed.
+        isInited = true;
+    }
+
+    void Update()
+    {
+        // Clockwise orbits decrease the angle and counter-clockwise orbits increase it. The value
+        // is passed straight to Cos and Sin, which read it as radians.
+        if (isClockwise)
+        {
+            angle -= rotateSpeed * Time.deltaTime;
+            if (angle < 0)
+            {
+                angle += 360;
+            }
+        }
+        else
+        {
+            angle += rotateSpeed * Time.deltaTime;
+            if (angle >= 360)
+            {
+                angle -= 360;
+            }
+        }
+
+        // Position is computed from the angle every frame rather than integrated, so it stays on
+        // the circle as the target moves.
+        float x = Mathf.Cos(angle) * orbitDistance;
+        float z = Mathf.Sin(angle) * orbitDistance;
+        transform.position = orbitTargetTransform.position + new Vector3(x, orbitHeight, z);
+        Vector3 directionToTarget = transform.position - orbitTargetTransform.position;
+        directionToTarget.y = 0.0f;
+        Quaternion rotation = Quaternion.LookRotation(directionToTarget) * Quaternion.Euler(0.0f, -90.0f, 0.0f);
+        if (isClockwise)
+        {
+            // Going clockwise reverses the direction of travel, so the drone is turned 180° to
+            // keep facing forward.
+            rotation *= Quaternion.Euler(0.0f, 180.0f, 0.0f);
+        }
+
+        transform.rotation = rotation;
+    }
+
+    public void Fire()
+    {
+        // The bullet spawns at the muzzle, facing the muzzle's forward direction. The prefab must
+        // carry WeaponScript_DroneX_GuidedBullet.
+        WeaponScript_DroneX_GuidedBullet script = Instantiate(prefab_GuidedBullet, firePositionTransform.position, Quaternion.LookRotation(firePositionTransform.forward), VFXs).transform.GetComponent<WeaponScript_DroneX_GuidedBullet>();
+        script.enemyLayer = enemyLayer;
+        // Damage is read from the synergy at the moment of firing.
+        script.damage = synergy.damage;
+        script.VFXs = VFXs;
+    }
+}
