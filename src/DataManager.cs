@@ -418,24 +418,24 @@ public class DataManager : MonoBehaviour {
             }),
             new Part(1, "우라늄 배터리", "uraniumBattery", "모든 무기의 지속시간 <N%>% 증가",
             GetSprite(partSprites, "Part1_UraniumBattery"), 5, new List<PartAbility>{
-                new PartAbility(PlayerController.ExtraStat.WeaponDurationMultipler, new List<float>{ 0, 0.1f, 0.2f, 0.3f, 0.4f, 0.5f })
+                new PartAbility(PlayerController.ExtraStat.AllWeaponDuration_Multipler, new List<float>{ 0, 0.1f, 0.2f, 0.3f, 0.4f, 0.5f })
             }),
             new Part(2, "그림자 추적기", "shadowTracker", "모든 무기가 적에게 주는 피해 <N%>% 증가",
             GetSprite(partSprites, "Part2_ShadowTracker"), 5, new List<PartAbility>{
-                new PartAbility(PlayerController.ExtraStat.WeaponDamageMultipler, new List<float>{ 0, 0.05f, 0.1f, 0.15f, 0.2f, 0.25f })
+                new PartAbility(PlayerController.ExtraStat.AllWeaponDamage_Multipler, new List<float>{ 0, 0.05f, 0.1f, 0.15f, 0.2f, 0.25f })
             }),
             new Part(3, "반응형 갑옷", "reactiveArmor", "적에게 받는 피해 <N%>% 감소",
             GetSprite(partSprites, "Part3_ReactiveAmor"), 5, new List<PartAbility>{
-                new PartAbility(PlayerController.ExtraStat.GetDamageMultipler, new List<float>{ 0, 0.1f, 0.2f, 0.3f, 0.4f, 0.5f })
+                new PartAbility(PlayerController.ExtraStat.DamageReductionFactor, new List<float>{ 0, 0.1f, 0.2f, 0.3f, 0.4f, 0.5f })
             }),
             new Part(4, "산데비스탄", "sandevistan", "이동속도 <N0%>% 증가 및 쿨타임 <N1%>% 감소",
             GetSprite(partSprites, "Part4_Sandevistan"), 5, new List<PartAbility>{
                 new PartAbility(PlayerController.ExtraStat.MovementSpeed_Multipler, new List<float>{ 0, 0.05f, 0.1f, 0.15f, 0.2f, 0.25f }),
-                new PartAbility(PlayerController.ExtraStat.CooldownSpeedMultipler, new List<float>{ 1.0f, 0.9f, 0.8f, 0.7f, 0.6f, 0.5f })
+                new PartAbility(PlayerController.ExtraStat.AllWeaponCooldown_Multipler, new List<float>{ 1.0f, 0.9f, 0.8f, 0.7f, 0.6f, 0.5f })
             }),
             new Part(5, "생체나노봇", "nanoBot", "10초간 피해를 입지 않으면 3초마다 <N%>%의 체력 회복",
             GetSprite(partSprites, "Part5_NanoBot"), 5, new List<PartAbility>{
-                new PartAbility(PlayerController.ExtraStat.HPRecoveryMultipler, new List<float>{ 0, 0.01f, 0.02f, 0.03f, 0.04f, 0.05f })
+                new PartAbility(PlayerController.ExtraStat.HpRecoveryFactor, new List<float>{ 0, 0.01f, 0.02f, 0.03f, 0.04f, 0.05f })
             }),
             new Part(6, "데이터 칩", "dataChips", "경험치 획득량 <N%>% 증가",
             GetSprite(partSprites, "Part6_DataChips"), 5, new List<PartAbility>{
@@ -443,7 +443,7 @@ public class DataManager : MonoBehaviour {
             }),
             new Part(7, "초전도 전자석", "electroMagnet", "캐릭터 주변의 경험치 및 아이템의 획득 범위 <N>m 증가",
             GetSprite(partSprites, "Part7_ElectroMagnet"), 5, new List<PartAbility>{
-                new PartAbility(PlayerController.ExtraStat.ItemGetRangeIncrement, new List<float>{ 0, 1, 2, 3, 4, 5 })
+                new PartAbility(PlayerController.ExtraStat.ItemCollectRadius, new List<float>{ 0, 1, 2, 3, 4, 5 })
             }),
         };
 

@@ -17,4 +17,14 @@ public class Main_GameManager : MonoBehaviour
         // Shows the coin count with grouping, e.g. 1234567 as "1,234,567" and 0 as "0".
         text_Gold.text = DataManager.instance.coin.ToString("#,##0");
     }
+
+    /// <summary>
+    /// Starts a run with the character at index in DataManager.characters, on the map DataManager
+    /// holds.
+    /// </summary>
+    public void Button_GameStart(int index)
+    {
+        DataManager.instance.seletedCharacter = DataManager.instance.characters[index];
+        SceneLoadManager.instance.StartCoroutine(SceneLoadManager.instance.LoadSceneAndFadeOut("InGameScene"));
+    }
 }
