@@ -472,7 +472,7 @@ public class DataManager : MonoBehaviour {
             new DropItem(3, "기계부품D", "exp4", () => { playerController.cntExp += 30; }),
             new DropItem(4, "각성제", "stimpack", () => { playerController.cntHP += Mathf.RoundToInt(playerController.maxHP * 0.3f); }),
             new DropItem(5, "코인", "coin", () => { inGameCoin += 50; }),
-            new DropItem(6, "자석", "Magnet", () => { playerController.StartCoroutine(playerController.Magnet()); }),
+            new DropItem(6, "자석", "Magnet", () => { playerController.Magnet_Coroutine = playerController.StartCoroutine(playerController.Magnet()); }),
         };
 
         // 기타아이템(정보 입력 -> 스프라이트 불러오기) -> 액션 초기화

@@ -54,9 +54,10 @@ public class PlayerController : MonoBehaviour, IInputHandler {
                     if (isInvincible) return;
 
                     gotDamage = true;
-                    // Damage is scaled by (1 - damageReductionFactor) and clamped to [0, maxHP].
-                    // With a factor of 0.2, the stored HP is 80% of the value that was assigned.
-                    _cntHP = Mathf.Clamp(value * (1f - damageReductionFactor), 0f, maxHP);
+                    // The damage, the old HP less the new value, is scaled by
+                    // (1 - damageReductionFactor) and the result clamped to [0, maxHP]. With a factor
+                    // of 0.2, a 10-point hit takes 8 HP.
+                    _cntHP = Mathf.Clamp(_cntHP - (_cntHP - value) * (1f - damageReductionFactor), 0f, maxHP);
                     if (!isInvincible) {
                         // The flag is cleared after invincibilityTime seconds, so all hits in that
                         // window after the first are ignored.

@@ -66,6 +66,7 @@ public static class GameHost
         Input.SetKey(key, true);
         Engine.Run(Mathf.Max(seconds, FrameTime), FrameTime);
         Input.SetKey(key, false);
+        Engine.Frame(FrameTime);   // the release, so that the next press is a new one
     }
 
     /// <summary>

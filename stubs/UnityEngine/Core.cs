@@ -56,6 +56,7 @@ namespace UnityEngine
         {
             GameObject go = target as GameObject ?? (target as Component)?.gameObject;
             go.root.sceneName = Engine.DontDestroyScene;
+            Engine.Changed();
         }
     }
 
@@ -94,6 +95,7 @@ namespace UnityEngine
             if (_activeSelf == value) return;
             bool was = activeInHierarchy;
             _activeSelf = value;
+            Engine.Changed();
             if (!was && activeInHierarchy) Engine.Activate(this);
             else if (was && !activeInHierarchy) Engine.Deactivate(this);
         }
@@ -104,6 +106,7 @@ namespace UnityEngine
         {
             c.gameObject = this;
             components.Add(c);
+            Engine.Changed();
         }
         public Component AddComponent(Type type)
         {
@@ -207,6 +210,7 @@ namespace UnityEngine
             if (_parent != null) _parent.children.Remove(this);
             else Engine.roots.Remove(gameObject);
             _parent = newParent;
+            Engine.Changed();
             if (newParent != null) newParent.children.Add(this);
             else Engine.Register(gameObject);
             if (worldPositionStays)

@@ -229,12 +229,14 @@ namespace UnityEngine
 
             var now = new HashSet<(Collider, Collider)>();
             var messages = new List<Action>();
+            var bodies = colliders.Select(c => c.attachedRigidbody).ToList();
+            var bounds = colliders.Select(c => c.bounds).ToList();
             for (int i = 0; i < colliders.Count; i++)
                 for (int j = i + 1; j < colliders.Count; j++)
                 {
                     Collider a = colliders[i], b = colliders[j];
-                    Rigidbody ra = a.attachedRigidbody, rb = b.attachedRigidbody;
-                    if ((ra == null && rb == null) || (ra != null && ra == rb) || !Overlaps(a, b)) continue;
+                    Rigidbody ra = bodies[i], rb = bodies[j];
+                    if ((ra == null && rb == null) || (ra != null && ra == rb) || !bounds[i].Intersects(bounds[j]) || !Overlaps(a, b)) continue;
                     if (a.isTrigger || b.isTrigger)
                     {
                         if (!touching.Contains((a, b))) messages.Add(() => SendPair(a, b, "OnTriggerEnter"));

@@ -1,10 +1,13 @@
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 public class MenuTests
 {
+    const string Items = "Canvas/UI_SystemInfo/ScrollView_Item/Viewport/Content/";
+
     [Fact]
-    public void Title_loads_every_manager_then_a_key_opens_the_main_menu()
+    public void Title_loads_every_manager_then_a_key_opens_the_main_menu_with_the_gold()
     {
         GameHost.Start();
         Play.Do("wait 0.05");
@@ -14,11 +17,52 @@ public class MenuTests
         Assert.Equal(1f, DialogueManager.instance.progress);
 
         Play.Do("key Space");
-        Assert.Equal("Title2", GameObject.Find("Canvas/Background").GetComponent<UnityEngine.UI.Image>().sprite.name);
+        Assert.Equal("Title2", GameObject.Find("Canvas/Background").GetComponent<Image>().sprite.name);
         Assert.True(GameObject.Find("BreakGlass").GetComponent<AudioSource>().isPlaying);
         string menu = Play.Do("wait 4", "show");
         Assert.Contains("scene: MainScene", menu);
         Assert.Contains("Canvas/Text_Gold: 10,000", menu);
+        Play.NoExceptions();
+    }
+
+    [Fact]
+    public void Guide_lists_five_categories_and_opens_item_and_character_popups()
+    {
+        Play.ToMainMenu();
+        string guide = Play.Do("click Canvas/Button_Guide", "show");
+        Assert.Contains(Items + "Category(Clone)[4]/Text_Category: 각성 공용무기", guide);
+        Assert.DoesNotContain("Category(Clone)[5]", guide);
+
+        string weapon = Play.Do($"click {Items}Category(Clone)[1]/Buttons/Button(Clone)[2]", "show");
+        Assert.Contains("Popup_Detail/Text_Name: 광선 포격기", weapon);
+        Assert.Contains("Popup_Detail/Text_Info: 적을 3회 관통하는", weapon);
+        string synergy = Play.Do("click Canvas/UI_SystemInfo/Popup_Detail/Button_OK", $"click {Items}Category(Clone)[4]/Buttons/Button(Clone)[2]", "show");
+        Assert.Contains("Popup_Detail/Text_Info: 적을 최대 13회 관통하는", synergy);
+
+        string character = Play.Do("click Canvas/UI_SystemInfo/Popup_Detail/Button_OK", "click Canvas/UI_SystemInfo/Button_Menu_Charater",
+            "click Canvas/UI_SystemInfo/ScrollView_Charater/Button_Character_Bellatrix", "show");
+        Assert.DoesNotContain(Items, character);
+        Assert.Contains("Popup_Character_Detail/Text_Name: Bellatrix", character);
+
+        string closed = Play.Do("click Canvas/UI_SystemInfo/Popup_Character_Detail/Button_OK", "click Canvas/UI_SystemInfo/Button_Exit", "show");
+        Assert.DoesNotContain("UI_SystemInfo", closed);
+        Play.NoExceptions();
+    }
+
+    [Fact]
+    public void Credits_scroll_down_and_exit_and_the_renovation_popup_closes_on_a_key_or_after_3_seconds()
+    {
+        Play.ToMainMenu();
+        Play.Do("click Canvas/Button_Credit", "wait 5");
+        Scrollbar scrollbar = GameObject.Find("Canvas/UI_Credit/Scrollbar").GetComponent<Scrollbar>();
+        Assert.InRange(scrollbar.value, 0.4f, 0.6f);
+        Play.Do("wait 6");
+        Assert.Equal(0f, scrollbar.value);
+        Assert.DoesNotContain("UI_Credit", Play.Do("click Canvas/UI_Credit/Button_Exit", "show"));
+
+        Assert.Contains("Popup_InRenovation", Play.Do("click Canvas/Button_Shop", "wait 2.9", "show"));
+        Assert.DoesNotContain("Popup_InRenovation", Play.Do("wait 0.2", "show"));
+        Assert.DoesNotContain("Popup_InRenovation", Play.Do("click Canvas/Button_Manage", "key Return", "show"));
         Play.NoExceptions();
     }
 }

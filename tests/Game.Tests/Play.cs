@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -27,6 +28,8 @@ static class Play
         DataManager.instance.isFirstGame = firstGame;
         Do($"click Canvas/Button_Start_{Prefabs.Characters[character]}", "wait 2");
     }
+
+    public static Transform[] Children(Transform parent) => Enumerable.Range(0, parent.childCount).Select(parent.GetChild).ToArray();
 
     public static PlayerController Player => InGame_GameManager.instance.playerController;
 
