@@ -155,7 +155,7 @@ namespace UnityEngine.UI
         /// <summary>The raycast-target graphics of this canvas under the pointer, topmost first.</summary>
         public void Raycast(PointerEventData eventData, List<RaycastResult> resultAppendList)
         {
-            foreach (Graphic g in Engine.FindAll<Graphic>().Where(g => g.transform.root == transform.root).Reverse())
+            foreach (Graphic g in Engine.FindAll<Graphic>().Where(g => g.GetComponentInParent<Canvas>() == GetComponent<Canvas>()).Reverse())
                 if (g.enabled && g.raycastTarget && g.transform is RectTransform rect && rect.Contains(eventData.position))
                     resultAppendList.Add(new RaycastResult { gameObject = g.gameObject });
         }

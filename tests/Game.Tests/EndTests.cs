@@ -12,6 +12,7 @@ public class EndTests
         Play.ToRun(0);
         string paused = Play.Do("key Escape", "show");
         Assert.Contains("UI_Pause/Text_Status_Value: 300 +0 | +0 | +0 | +0% |  | +0% | +0% | +0% | +2m |  | +0%", paused);
+        Assert.Equal("Synergy0_Gemini", GameObject.Find("Canvas/UI_Pause/Image_DefaultSynergy").GetComponent<UnityEngine.UI.Image>().sprite.name);
         Assert.Equal(paused, Play.Do("wait 2", "show"));
         Assert.DoesNotContain("UI_Pause", Play.Do("key Escape", "show"));
 
@@ -117,6 +118,20 @@ public class EndTests
         boss.hp = 0f;
         Assert.Contains("scene: InGameScene", Play.Do("wait 4.5", "show"));
         Assert.Contains("scene: MainScene", Play.Do("wait 1.5", "show"));
+        Play.NoExceptions();
+    }
+
+    [Fact]
+    public void A_character_at_level_six_starts_its_next_run_with_its_weapon_awakened()
+    {
+        Play.ToRun(0);
+        DataManager.instance.characters[0].cntLevel = 6;
+        Play.Player.isInvincible = false;
+        Play.Player.cntHP = 0f;
+        Play.Do("wait 2", "click Canvas/Button_Start_Brighid", "wait 2");
+        Weapon gun = DataManager.instance.weapons[0];
+        Assert.Equal((5, true), (gun.cntLevel, gun.isSynergy));
+        Assert.Same(gun.synergy, DataManager.instance.weaponSlots.Single());
         Play.NoExceptions();
     }
 }

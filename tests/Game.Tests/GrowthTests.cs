@@ -106,6 +106,7 @@ public class GrowthTests
             part.onEquipAction();
         }
         Assert.Equal(360f, player.maxHP);
+        Assert.Equal(360f, player.cntHP);
         Assert.Equal(6f * 1.05f, player.movementSpeed, 4);
         Assert.Equal(1.1f, player.allWeaponDuration_Multipler, 4);
         Assert.Equal(1.05f, player.allWeaponDamage_Multipler, 4);
@@ -117,6 +118,8 @@ public class GrowthTests
         Assert.Equal(3f, player.itemCollector.collectRadius);
         Assert.Contains("모든 무기 데미지 배율: 1.05 | 모든 무기 쿨타임 배율: 0.9", Play.Do("wait 0.1", "show"));
         Assert.Contains("Text_Status_Value: 300 +60 | +3 | +10 | +5% |  | +5% | +10% | -10% | +3m |  | +10%", Play.Do("key Escape", "show"));
+        player.AddExtraStat(PlayerController.ExtraStat.AllWeaponCooldown_Multipler, "test", 0.8f);
+        Assert.Equal(0.72f, player.allWeaponCooldown_Multipler, 4);
         Play.NoExceptions();
     }
 
@@ -145,6 +148,24 @@ public class GrowthTests
         Assert.Equal(250f, Play.Player.cntHP);
         Play.Do("wait 2");
         Assert.Equal(253f, Play.Player.cntHP);
+        Play.NoExceptions();
+    }
+
+    [Fact]
+    public void Experience_can_level_up_several_times_at_once_and_its_bonus_counts_only_gains()
+    {
+        Play.ToRun(0);
+        PlayerController player = Play.Player;
+        player.cntExp += 20f;
+        Assert.Equal((3, 2f, 18f, 2), (player.level, player.cntExp, player.maxExp, Upgrade.upgradeCount));
+        Assert.Contains("ExpBar/Text_Level: 3", GameHost.Show());
+        Play.Do($"click {Card}[0]", $"click {Card}[0]");
+
+        player.AddExtraStat(PlayerController.ExtraStat.ExpGainMultipler, "test", 0.5f);
+        player.cntExp += 2f;
+        Assert.Equal(5f, player.cntExp);
+        player.cntExp = 1f;
+        Assert.Equal(1f, player.cntExp);
         Play.NoExceptions();
     }
 }

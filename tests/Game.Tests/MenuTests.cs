@@ -65,4 +65,16 @@ public class MenuTests
         Assert.DoesNotContain("Popup_InRenovation", Play.Do("click Canvas/Button_Manage", "key Return", "show"));
         Play.NoExceptions();
     }
+
+    [Fact]
+    public void Item_info_fills_in_its_numbers_in_each_format()
+    {
+        Play.ToMainMenu();
+        DataManager data = DataManager.instance;
+        Assert.Equal("적을 3회 관통하는 투사체를 십자(+) 방향으로 발사", data.weapons[5].GetInfo(1));
+        Assert.Equal("캐릭터를 중심으로 2m 내에 적을 둔화시키는 영역 생성", data.weapons[3].GetInfo(2));
+        Assert.Equal("추가 체력 20% 획득", data.parts[0].GetInfo(1));
+        Assert.Equal("이동속도 10% 증가 및 쿨타임 20% 감소", data.parts[4].GetInfo(2));
+        Assert.Equal("캐릭터 주변의 경험치 및 아이템의 획득 범위 3m 증가", data.parts[7].GetInfo(3));
+    }
 }

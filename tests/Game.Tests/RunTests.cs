@@ -112,17 +112,29 @@ public class RunTests
     }
 
     [Fact]
-    public void Slows_and_damage_over_time_act_on_an_enemy_and_wear_off()
+    public void An_enemy_fades_in_flashes_when_hurt_and_keeps_the_stronger_slow_and_one_damage_over_time()
     {
         QuietRun();
         EnemyController tank = Spawn(Prefabs.Tank, new Vector3(0, 0, 15));
+        Material body = tank.transform.Find("Body").GetComponent<Renderer>().material;
+        Play.Do("wait 0.5");
+        Assert.InRange(body.GetFloat("_AlphaThreshold"), 0.4f, 0.6f);
+        tank.hp -= 1f;
+        Assert.Equal(1f, body.GetFloat("_GotDamage"));
+        Play.Do("wait 0.15");
+        Assert.Equal(0f, body.GetFloat("_GotDamage"));
+
         tank.AddMovementSpeedEffect(0.5f, 1f);
+        tank.AddMovementSpeedEffect(0.8f, 5f);
         tank.AddDamageOverTimeEffect(2f, 3f);
+        tank.AddDamageOverTimeEffect(5f, 3f);
         Assert.Equal(tank.defaultMovementSpeed * 0.5f, tank.movementSpeed);
+        tank.AddMovementSpeedEffect(0.25f, 1f);
+        Assert.Equal(tank.defaultMovementSpeed * 0.25f, tank.movementSpeed);
         Play.Do("wait 1.1");
         Assert.Equal(tank.defaultMovementSpeed, tank.movementSpeed);
         Play.Do("wait 2");
-        Assert.Equal(tank.hpValue - 6f, tank.hp);
+        Assert.Equal(tank.hpValue - 7f, tank.hp);
         Play.NoExceptions();
     }
 
