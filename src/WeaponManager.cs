@@ -77,8 +77,13 @@ public class WeaponManager : MonoBehaviour
         Run(name, Repeat(cooldown, attack));
     }
 
-    private IEnumerator Repeat(Func<float> cooldown, Action attack)
+    /// <summary>
+    /// Attacks now and after each cooldown; a drone or turret (ready given) first waits until its
+    /// Start has put it in place, so that it does not fire from where it was spawned.
+    /// </summary>
+    private IEnumerator Repeat(Func<float> cooldown, Action attack, Func<bool> ready = null)
     {
+        while (ready != null && !ready()) yield return null;
         while (true)
         {
             attack();
@@ -372,7 +377,7 @@ public class WeaponManager : MonoBehaviour
         {
             turret.Fire();
             AudioManager.instance.PlayGameSFX(AudioManager.GameSFX_List.LaserBeam);
-        }));
+        }, () => turret.isInited));
     }
 
     public void Stop_LaserBeam() { Stop("LaserBeam"); }
@@ -393,7 +398,7 @@ public class WeaponManager : MonoBehaviour
         {
             turret.Fire();
             AudioManager.instance.PlayGameSFX(AudioManager.GameSFX_List.LaserBeam);
-        }));
+        }, () => turret.isInited));
     }
 
     public void Stop_Spectrometer() { Stop("Spectrometer"); }
@@ -495,7 +500,7 @@ public class WeaponManager : MonoBehaviour
         {
             Run("DroneA", FireVolley(drone, (int)weapon.abilityValues[weapon.cntLevel], weapon.duration));
             AudioManager.instance.PlayGameSFX(AudioManager.GameSFX_List.Shooting);
-        }));
+        }, () => drone.isInited));
     }
 
     public void Stop_DroneA() { Stop("DroneA"); }
@@ -523,7 +528,7 @@ public class WeaponManager : MonoBehaviour
         drone.enemyLayer = enemyLayer;
         drone.detectRadius = detectRadius;
         drone.orbitTargetTransform = owner;
-        Run("DroneX", Repeat(() => synergy.cooldown, drone.Fire));
+        Run("DroneX", Repeat(() => synergy.cooldown, drone.Fire, () => drone.isInited));
     }
 
     public void Stop_DroneX() { Stop("DroneX"); }
@@ -542,7 +547,7 @@ public class WeaponManager : MonoBehaviour
         {
             drone.damage = weapon.damage;
             drone.Fire();
-        }));
+        }, () => drone.isInited));
     }
 
     public void Stop_DroneB() { Stop("DroneB"); }
@@ -559,7 +564,7 @@ public class WeaponManager : MonoBehaviour
         {
             drone.damage = synergy.damage;
             drone.Fire();
-        }));
+        }, () => drone.isInited));
     }
 
     public void Stop_DroneY() { Stop("DroneY"); }

@@ -177,7 +177,10 @@ static class Prefabs
         return root;
     }
 
-    /// <summary>A turret with four fire positions, one to each side.</summary>
+    /// <summary>
+    /// A turret with four fire positions, one to each side, at the hands' height so that its lazers
+    /// meet enemies.
+    /// </summary>
     static GameObject WeaponTurret<T>(string name) where T : MonoBehaviour
     {
         GameObject root = Obj(name);
@@ -189,7 +192,7 @@ static class Prefabs
             fire[i].localRotation = Quaternion.Euler(0, 90 * i, 0);
             fire[i].localPosition = fire[i].localRotation * Vector3.forward;
         }
-        root.Add<T>().Set("firePositionTransforms", fire);
+        root.Add<T>().Set("firePositionTransforms", fire).Set("heightOffset", 1f);
         return root;
     }
 

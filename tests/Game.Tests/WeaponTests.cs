@@ -1,0 +1,114 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class WeaponTests
+{
+    static Transform Enemies => GameObject.Find("Enemies").transform;
+    static int Kills => GameObject.Find("Canvas/UI_InGame").GetComponent<UI_InGameController>().killCount;
+
+    /// <summary>
+    /// A run as BatGuy with no waves, no enemies, the bat stopped and its sound over; the player faces
+    /// the nearest enemy.
+    /// </summary>
+    static void QuietRun()
+    {
+        Play.ToRun(1, seed: 7);
+        GameObject.Find("EnemySpawnManager").SetActive(false);
+        DataManager.instance.weapons[1].stopAction();
+        DataManager.instance.autoTargeting = true;
+        ClearEnemies();
+        Play.Do("wait 1");
+    }
+
+    static void ClearEnemies()
+    {
+        for (int i = 0; i < Enemies.childCount; i++) UnityEngine.Object.Destroy(Enemies.GetChild(i).gameObject);
+    }
+
+    /// <summary>
+    /// Targets of 10 HP that stand still: eight close around the player and eight 5 away, where the
+    /// drones fly.
+    /// </summary>
+    static EnemyController[] PlaceTargets() => Enumerable.Range(0, 16)
+        .Select(i => Quaternion.Euler(0, 45 * i + (i < 8 ? 0 : 22), 0) * Vector3.forward * (i < 8 ? 1.4f : 5f))
+        .Select(offset => UnityEngine.Object.Instantiate(Prefabs.TutorialTurret, Play.Player.transform.position + offset, Quaternion.identity, Enemies))
+        .Select(target => target.GetComponent<EnemyController>()).ToArray();
+
+    /// <summary>
+    /// The weapon (at level 1) or the synergy with that code: its attack and stop actions, as
+    /// DataManager binds them.
+    /// </summary>
+    static (Action attack, Action stop) Item(string code)
+    {
+        Weapon weapon = DataManager.instance.weapons.FirstOrDefault(w => w.code == code);
+        if (weapon != null) weapon.cntLevel = 1;
+        Synergy synergy = DataManager.instance.synergies.FirstOrDefault(s => s.code == code);
+        return weapon != null ? (weapon.attackAction, weapon.stopAction) : (synergy.attackAction, synergy.stopAction);
+    }
+
+    static bool Playing(string sound) => Enumerable.Range(0, 8)
+        .Select(i => GameObject.Find($"DontDestroyObjects/AudioManager/GameSFX{i}").GetComponent<AudioSource>())
+        .Any(source => source.isPlaying && source.clip.name == sound);
+
+    [Theory]
+    [InlineData("gun", "Shooting")]
+    [InlineData("bat", "BatSwing")]
+    [InlineData("laser", "LaserBeam")]
+    [InlineData("slowPlasma", "ForceField")]
+    [InlineData("energySphere", "EnergyBall")]
+    [InlineData("laserBeam", "LaserBeam")]
+    [InlineData("earthquaker", "Earthquake")]
+    [InlineData("gravityCannon", null)]
+    [InlineData("droneA", "Shooting")]
+    [InlineData("droneB", null)]
+    [InlineData("gemini", "Shooting")]
+    [InlineData("ironSlugger", "BatSwing")]
+    [InlineData("arachne", "LaserBeam")]
+    [InlineData("absoluteRealm", "ForceField")]
+    [InlineData("highEnergyLump", "EnergyBall")]
+    [InlineData("spectrometer", "LaserBeam")]
+    [InlineData("rumble", "Earthquake")]
+    [InlineData("miniBlackHole", null)]
+    [InlineData("droneX", null)]
+    [InlineData("droneY", null)]
+    public void Each_weapon_and_synergy_kills_with_its_sound_and_after_stop_hurts_nobody_and_leaves_nothing(string code, string sound)
+    {
+        QuietRun();
+        var (attack, stop) = Item(code);
+        PlaceTargets();
+
+        attack();
+        Play.Do("wait 0.1");
+        if (sound != null) Assert.True(Playing(sound), $"{code} plays {sound}");
+        Play.Do("wait 4");
+        Assert.True(Kills > 0, $"{code} kills");
+
+        stop();
+        Play.Do("wait 0.1");
+        Assert.Equal(0, GameObject.Find("VFXs").transform.childCount);
+        ClearEnemies();
+        EnemyController[] fresh = PlaceTargets();
+        Play.Do("wait 2");
+        Assert.All(fresh, target => Assert.Equal(10f, target.hp));
+        Play.NoExceptions();
+    }
+
+    [Fact]
+    public void A_damage_bonus_doubles_the_next_swing_of_the_running_bat()
+    {
+        QuietRun();
+        EnemyController target = UnityEngine.Object.Instantiate(Prefabs.Turret, Play.Player.transform.position + Vector3.forward * 1.5f, Quaternion.identity, Enemies).GetComponent<EnemyController>();
+        target.hp = 1000f;
+
+        DataManager.instance.weapons[1].attackAction();
+        Play.Do("wait 0.5");
+        Assert.Equal(990f, target.hp);
+
+        Play.Player.AddExtraStat(PlayerController.ExtraStat.AllWeaponDamage_Multipler, "test", 1f);
+        Play.Do("wait 1");
+        Assert.Equal(970f, target.hp);
+        Play.NoExceptions();
+    }
+}
