@@ -17,7 +17,6 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) => Console.WriteLine(message);
-        public static void LogWarning(object message) => Console.WriteLine("Warning: " + message);
         public static void LogError(object message) => Console.WriteLine("Error: " + message);
         public static void LogException(Exception e)
         {
@@ -85,7 +84,6 @@ namespace UnityEngine
         }
 
         internal GameObject root => transform.parent == null ? this : transform.root.gameObject;
-        public GameObject gameObject => this;
         public bool activeSelf => _activeSelf;
         public bool activeInHierarchy => _activeSelf && !destroyed
             && (transform.parent == null ? Engine.IsLoaded(sceneName) : transform.parent.gameObject.activeInHierarchy);
@@ -175,7 +173,6 @@ namespace UnityEngine
                     Engine.Send(mb, value ? "OnEnable" : "OnDisable");
             }
         }
-        public bool isActiveAndEnabled => _enabled && gameObject.activeInHierarchy;
     }
 
     public class MonoBehaviour : Behaviour
@@ -187,7 +184,6 @@ namespace UnityEngine
         {
             if (routine != null) routine.done = true;
         }
-        public void StopAllCoroutines() => Engine.StopCoroutines(this);
     }
 
     public class Transform : Component
@@ -232,8 +228,6 @@ namespace UnityEngine
         }
         public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
         public Vector3 forward => rotation * Vector3.forward;
-        public Vector3 right => rotation * Vector3.right;
-        public Vector3 up => rotation * Vector3.up;
         public Vector3 TransformPoint(Vector3 local) => position + rotation * local;
 
         /// <summary>A child by name or by path "a/b"; inactive children are found too.</summary>
@@ -263,9 +257,6 @@ namespace UnityEngine
         internal static double scaledTime, realTime;
         /// <summary>Inside FixedUpdate and the physics step this is the fixed step, as in the engine.</summary>
         public static float deltaTime => inFixedStep ? fixedDeltaTime : frameDelta * timeScale;
-        public static float unscaledDeltaTime => frameDelta;
         public static float time => (float)scaledTime;
-        public static float realtimeSinceStartup => (float)realTime;
-        public static int frameCount => Engine.frameCount;
     }
 }

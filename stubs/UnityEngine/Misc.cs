@@ -160,15 +160,12 @@ namespace UnityEngine
     public class Animator : Behaviour
     {
         [NonSerialized] readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
-        [NonSerialized] readonly List<string> triggers = new List<string>();
 
         public void SetFloat(string name, float value) => parameters[name] = value;
         public void SetBool(string name, bool value) => parameters[name] = value;
-        public void SetTrigger(string name) => triggers.Add(name);
+        public void SetTrigger(string name) => parameters[name] = true;
         public float GetFloat(string name) => parameters.TryGetValue(name, out object v) ? (float)v : 0f;
         public bool GetBool(string name) => parameters.TryGetValue(name, out object v) && (bool)v;
-        /// <summary>The triggers set so far, in order.</summary>
-        public IReadOnlyList<string> Triggers => triggers;
     }
 
     public class Material : Object
