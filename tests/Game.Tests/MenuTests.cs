@@ -14,6 +14,7 @@ public class MenuTests
         Assert.Contains("Canvas/LoadingBar/Text_Percent:", GameHost.Show());
         string loaded = Play.Do("wait 1", "show");
         Assert.Contains("Canvas/Text_PressAnyKey: Press Any Key", loaded);
+        Assert.Equal("100%", GameObject.Find("Canvas").transform.Find("LoadingBar/Text_Percent").GetComponent<TMPro.TMP_Text>().text);
         Assert.Equal(1f, DialogueManager.instance.progress);
 
         Play.Do("key Space");

@@ -25,6 +25,7 @@ public class RunTests
     public void A_run_starts_with_the_chosen_character_on_the_ground_its_weapon_music_and_HUD()
     {
         Play.ToMainMenu();
+        DataManager.instance.seletedMap = MapController.MapName.ST_1;
         string screen = Play.Do("click Canvas/Button_Start_BatGuy", "wait 3", "show");
         Assert.Contains("scene: InGameScene", screen);
         Assert.Matches("Text_PlayTime: 00:0[12]", screen);
@@ -33,7 +34,9 @@ public class RunTests
         Assert.Contains("InGame_Items/Weapons/Slot0/Levels/Level0: 1", screen);
         Assert.Contains("최대 HP: 200 | 현재 HP: 200 | 이동속도: 5", screen);
         Assert.Equal("BatGuy", Play.Player.cntCharacter.name);
-        Assert.InRange(Play.Player.transform.position.y, -0.01f, 0.01f);
+        Assert.True(Vector3.Distance(new Vector3(50f, 0f, 50f), Play.Player.transform.position) < 0.01f);
+        Assert.NotNull(GameObject.Find("MapController/ST_1/Ground"));
+        Assert.Null(GameObject.Find("MapController/ST_Tutorial"));
         AudioSource bgm = GameObject.Find("DontDestroyObjects/AudioManager/BGM").GetComponent<AudioSource>();
         Assert.True(bgm.isPlaying && bgm.clip.name == "Fight_Theme");
         Assert.Equal("CharSkill_Yi-Hyun", GameObject.Find("Canvas/UI_InGame/Skill/Icon").GetComponent<Image>().sprite.name);
