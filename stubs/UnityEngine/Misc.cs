@@ -100,7 +100,6 @@ namespace UnityEngine
             mousePosition = new Vector3(Screen.width / 2f, Screen.height / 2f, 0f);
             mouseScrollDelta = Vector2.zero;
         }
-        internal static void BeginFrame() { }
         internal static void EndFrame()
         {
             before = new HashSet<KeyCode>(held);
