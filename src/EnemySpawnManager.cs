@@ -436,10 +436,8 @@ public class EnemySpawnManager : MonoBehaviour
         Vector3 spawnPos;
         Vector3 spawnDir;
 
-        // The loop is bounded by summed deltaTime inside a single frame. deltaTime does not change
-        // during the frame, and it is zero when timeScale is 0, so the number of attempts depends
-        // on the frame and is unbounded while paused.
-        for (float t = 0; t <= 0.1f; t += Time.deltaTime)
+        // Up to ten points are tried, however long the frame and even while paused.
+        for (int attempt = 0; attempt < 10; attempt++)
         {
             // A normalized unit-circle point times 20 lies on the ring itself, so the distance
             // check below only rejects points slightly inside from float rounding.

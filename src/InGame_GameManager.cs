@@ -197,12 +197,9 @@ public class InGame_GameManager : MonoBehaviour
         UI_inGameController.UI_Upgrade.SetActive(true);
     }
 
-    /// <summary>
-    /// isFirstGame is cleared before the later check, so that check never sees true and the
-    /// tutorial dialogue branch never runs; the scene always reloads.
-    /// </summary>
     public void GameOver()
     {
+        bool isFirstGame = DataManager.instance.isFirstGame;
         InputManager.instance.playerDir = Vector3.zero;
         InputManager.instance.playerInputHandler = null;
         InputManager.instance.currentUI_InputHander = null;
@@ -234,7 +231,7 @@ public class InGame_GameManager : MonoBehaviour
             }
         }
 
-        if (DataManager.instance.isFirstGame)
+        if (isFirstGame)
         {
             if (playTimeSecond < 60)
             {

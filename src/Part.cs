@@ -66,8 +66,7 @@ public class Part
                             stb.Replace(_word, (100 - Mathf.Abs(Mathf.RoundToInt(abilities[i].abilityValues[level] * 100))).ToString());
                         }
                         else {
-                            // Truncates: 0.157 → 15.
-                            stb.Replace(_word, Mathf.Abs((int)(abilities[i].abilityValues[level] * 100)).ToString());
+                            stb.Replace(_word, Mathf.Abs(Mathf.RoundToInt(abilities[i].abilityValues[level] * 100)).ToString());
                         }
                     }
                 }

@@ -447,8 +447,8 @@ public class PlayerController : MonoBehaviour, IInputHandler {
         }
         else {
             animator.SetBool("isWalking", false);
-            animator.SetFloat("DirX", Mathf.Lerp(animDir.x, 0f, 10f * Time.fixedDeltaTime));
-            animator.SetFloat("DirZ", Mathf.Lerp(animDir.z, 0f, 10f * Time.fixedDeltaTime));
+            animator.SetFloat("DirX", animDir.x = Mathf.Lerp(animDir.x, 0f, 10f * Time.fixedDeltaTime));
+            animator.SetFloat("DirZ", animDir.z = Mathf.Lerp(animDir.z, 0f, 10f * Time.fixedDeltaTime));
         }
     }
 

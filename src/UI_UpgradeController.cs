@@ -102,7 +102,7 @@ public class UI_UpgradeController : MonoBehaviour, IInputHandler
                         }
                     }
                 }
-                else
+                else if (!DataManager.instance.weapons[i].isSynergy)
                 {
                     availableItems.Add(DataManager.instance.weapons[i]);
                 }

@@ -79,9 +79,8 @@ public class Weapon
                 if(word.Contains("%")) {
                     for(int i = 0; i < abilityValues.Count; i++) {
                         string _word = $@"<N{i}%>";
-                        // The boxed value must be a float, or the cast throws. Truncates: 0.157 →
-                        // 15.
-                        stb.Replace(_word, Mathf.Abs((int)((float)abilityValues[level] * 100)).ToString());
+                        // The boxed value must be a float, or the cast throws. Rounds: 0.157 → 16.
+                        stb.Replace(_word, Mathf.Abs(Mathf.RoundToInt((float)abilityValues[level] * 100)).ToString());
                     }
                 }
                 else {
@@ -95,7 +94,7 @@ public class Weapon
             }
             else {
                 if(word.Contains("%")) {
-                    // Rounds instead: 0.157 → 16.
+                    // Rounds as well: 0.157 → 16.
                     stb.Replace(word, Mathf.Abs(Mathf.RoundToInt((float)abilityValues[level] * 100)).ToString());
                 }
                 else {

@@ -64,15 +64,15 @@ public class WeaponScript_DroneA : MonoBehaviour
             angle -= rotateSpeed * Time.deltaTime;
             if (angle < 0)
             {
-                angle += 360;
+                angle += 2 * Mathf.PI;
             }
         }
         else
         {
             angle += rotateSpeed * Time.deltaTime;
-            if (angle >= 360)
+            if (angle >= 2 * Mathf.PI)
             {
-                angle -= 360;
+                angle -= 2 * Mathf.PI;
             }
         }
 

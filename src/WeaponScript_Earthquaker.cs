@@ -39,11 +39,11 @@ public class WeaponScript_Earthquaker : MonoBehaviour
             // put it 2.5 forward.
             nextTransform.position = this.transform.position + this.transform.forward * (shape.radius + nextShape.radius);
 
-            // This relies on the next sibling's Start running after this Start, so the values set
-            // here are in place when it runs.
+            // The next ring waits inactive until the values set here are in place.
             WeaponScript_Earthquaker script = nextTransform.GetComponent<WeaponScript_Earthquaker>();
             script.enemyLayer = enemyLayer;
             script.damage = damage;
+            nextTransform.gameObject.SetActive(true);
         }
     }
 

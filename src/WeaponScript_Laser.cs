@@ -35,14 +35,13 @@ public class WeaponScript_Laser : MonoBehaviour
             {
                 if(coll.tag == "Enemy")
                 {
-                    coll.GetComponent<EnemyController>().hp -= damage;
-
-                    // Removing the hit enemy's collider from the trigger list keeps this laser
-                    // from damaging the same enemy twice.
+                    // Only enemies still on the trigger list are hurt, and each is taken off it,
+                    // so this laser never damages the same enemy twice.
                     for(int i = 0; i < triggerModule.colliderCount; i++)
                     {
                         if(triggerModule.GetCollider(i) == coll)
                         {
+                            coll.GetComponent<EnemyController>().hp -= damage;
                             triggerModule.RemoveCollider(i);
                             break;
                         }

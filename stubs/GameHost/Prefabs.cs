@@ -196,7 +196,10 @@ static class Prefabs
         return root;
     }
 
-    /// <summary>A chain of growing rings, each with its own particle shape radius.</summary>
+    /// <summary>
+    /// A chain of growing rings, each with its own particle shape radius; each after the first
+    /// waits inactive for the ring before it.
+    /// </summary>
     static GameObject Rings(string name, int count)
     {
         GameObject root = Obj(name);
@@ -205,6 +208,7 @@ static class Prefabs
             GameObject ring = Obj("Ring" + i, root.transform);
             ring.Particles(1f, ParticleSystemStopAction.Callback, 1f + 0.5f * i);
             ring.Add<WeaponScript_Earthquaker>();
+            ring.SetActive(i == 0);
         }
         return root;
     }

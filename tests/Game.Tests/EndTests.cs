@@ -62,6 +62,20 @@ public class EndTests
     }
 
     [Fact]
+    public void In_the_first_game_a_death_before_one_minute_plays_the_GMs_lesson()
+    {
+        Play.ToRun(1, firstGame: true);
+        Play.Do("wait 10");
+        Play.Player.isInvincible = false;
+        Play.Player.cntHP = 0f;
+        string screen = Play.Do("wait 1", "show");
+        Assert.Contains("Panel_Dialogue/Text_Line: 1분도 버티지 못했군요.", screen);
+        Assert.Contains("scene: InGameScene", Play.Do("wait 2", "show"));
+        Assert.False(DataManager.instance.isFirstGame);
+        Play.NoExceptions();
+    }
+
+    [Fact]
     public void In_the_first_game_the_weapons_stop_at_one_minute_and_the_GMs_dialogue_pauses_until_read()
     {
         Play.ToRun(0, firstGame: true);

@@ -74,6 +74,32 @@ public class GrowthTests
     }
 
     [Fact]
+    public void A_weapon_whose_synergy_was_taken_is_not_offered_again_while_slots_are_free()
+    {
+        Play.ToRun(0);
+        DataManager data = DataManager.instance;
+        Weapon droneB = data.weapons[9];
+        droneB.cntLevel = droneB.maxLevel;
+        data.weaponSlots.Add(droneB);
+        data.partSlots.Add(data.parts.First(part => part.code == droneB.synergyPartCode));
+        Play.Do("key T");
+        string[] names = Reroll();
+        for (int i = 0; i < 30 && !names.Contains(droneB.synergy.name); i++) names = Reroll();
+        Play.Do($"click {Card}[{System.Array.IndexOf(names, droneB.synergy.name)}]");
+        Assert.Same(droneB.synergy, data.weaponSlots[1]);
+        for (int i = 0; i < 10; i++) Assert.DoesNotContain(droneB.name, Reroll());
+        Play.NoExceptions();
+    }
+
+    /// <summary>Closes and reopens the level-up screen for new cards, and gives their names.</summary>
+    static string[] Reroll()
+    {
+        Upgrade.gameObject.SetActive(false);
+        Upgrade.gameObject.SetActive(true);
+        return CardNames(Play.Do("wait 0.02", "show"));
+    }
+
+    [Fact]
     public void With_nothing_left_to_offer_the_coin_and_heal_cards_are_shown()
     {
         Play.ToRun(0);

@@ -80,6 +80,12 @@ public class RunTests
         Play.ToRun(0, firstGame: true);
         Play.Do("wait 3");
         Assert.Contains(Play.Children(Enemies), e => e.name == "Turret_Tutorial(Clone)");
+        // Slow frames at the ground's edge, where half the spawn ring has no ground: spawns still land.
+        Play.Player.cntCharacter.defaultWeapon.stopAction();
+        foreach (Transform enemy in Play.Children(Enemies)) Object.Destroy(enemy.gameObject);
+        Play.Player.transform.position = new Vector3(150f, 0f, 0f);
+        Engine.Run(20f, 0.2f);
+        Assert.True(Enemies.childCount >= 15, $"{Enemies.childCount} of 20 spawns");
 
         Play.ToRun(0);
         Play.Player.cntCharacter.defaultWeapon.stopAction();

@@ -96,6 +96,52 @@ public class WeaponTests
     }
 
     [Fact]
+    public void Each_drone_starts_its_orbit_on_the_players_right_and_moves_on_from_there()
+    {
+        QuietRun();
+        foreach (string code in new[] { "droneA", "droneB", "droneX", "droneY" }) Item(code).attack();
+        Play.Do("wait 0.02");
+        foreach (string name in new[] { "DroneA", "DroneB", "DroneX", "DroneY" })
+        {
+            Vector3 offset = GameObject.Find("VFXs/" + name).transform.GetChild(0).position - Play.Player.transform.position;
+            Assert.True(MathF.Abs(MathF.Atan2(offset.z, offset.x)) < 0.1f, name);
+        }
+        Play.NoExceptions();
+    }
+
+    [Fact]
+    public void A_laser_hurts_each_enemy_on_its_path_once_and_a_quake_reaches_its_last_ring()
+    {
+        QuietRun();
+        EnemyController near = Target(2f);
+        Target(3.5f);
+        Play.Do("wait 0.5");
+        var laser = Item("laser");
+        laser.attack();
+        Play.Do("wait 1");
+        // One hit from each hand's laser, though the far enemy is hit within reach of the near one.
+        Assert.Equal(1000f - 2 * DataManager.instance.weapons[2].damage, near.hp);
+
+        laser.stop();
+        ClearEnemies();
+        // Rings of radius 1, 1.5, 2 and 2.5 laid edge to edge put the last one 10.5 ahead.
+        EnemyController far = Target(10.5f);
+        Item("earthquaker").attack();
+        Play.Do("wait 0.5");
+        Assert.Equal(1000f - DataManager.instance.weapons[6].damage, far.hp);
+        Play.NoExceptions();
+    }
+
+    /// <summary>A still enemy of 1000 HP at distance ahead of the player.</summary>
+    static EnemyController Target(float distance)
+    {
+        EnemyController target = UnityEngine.Object.Instantiate(Prefabs.Turret, Play.Player.transform.position + Vector3.forward * distance,
+            Quaternion.identity, Enemies).GetComponent<EnemyController>();
+        target.hp = 1000f;
+        return target;
+    }
+
+    [Fact]
     public void A_damage_bonus_doubles_the_next_swing_of_the_running_bat()
     {
         QuietRun();
