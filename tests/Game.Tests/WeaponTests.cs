@@ -145,8 +145,7 @@ public class WeaponTests
     public void A_damage_bonus_doubles_the_next_swing_of_the_running_bat()
     {
         QuietRun();
-        EnemyController target = UnityEngine.Object.Instantiate(Prefabs.Turret, Play.Player.transform.position + Vector3.forward * 1.5f, Quaternion.identity, Enemies).GetComponent<EnemyController>();
-        target.hp = 1000f;
+        EnemyController target = Target(1.5f);
 
         DataManager.instance.weapons[1].attackAction();
         Play.Do("wait 0.5");
