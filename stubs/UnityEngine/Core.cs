@@ -188,7 +188,7 @@ namespace UnityEngine
 
     public class Transform : Component
     {
-        [NonSerialized] Transform _parent;
+        [NonSerialized] internal Transform _parent;
         [NonSerialized] internal readonly List<Transform> children = new List<Transform>();
         public Vector3 localPosition;
         public Quaternion localRotation = Quaternion.identity;
