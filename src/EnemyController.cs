@@ -965,7 +965,7 @@ public class EnemyController : MonoBehaviour
 
         // The shockwave spawns 1.8 units above the pivot facing the boss's forward. It is not
         // parented or removed here.
-        GameObject vfx = Instantiate(VFX_Boss_Attack1, transform.position + (Vector3.up * 1.8f), Quaternion.LookRotation(transform.forward));
+        Instantiate(VFX_Boss_Attack1, transform.position + (Vector3.up * 1.8f), Quaternion.LookRotation(transform.forward));
 
         yield return new WaitForSeconds(12.5f / 24f);
         isActing = false;
@@ -991,7 +991,7 @@ public class EnemyController : MonoBehaviour
         int max = 16;
         // Sixteen drones are spaced 22.5° apart on a 30-unit ring around the player. i = 4 gives
         // 90° and an offset of (30, 0, 0).
-        float theta = 360f / (float)max;
+        float theta = 360f / max;
 
         for (int i = 0; i < max; i++)
         {
@@ -1033,7 +1033,7 @@ public class EnemyController : MonoBehaviour
         //30방위 터렛 소환
         int max = 30;
         // Thirty turrets are spaced 12° apart on a 15-unit ring around the player.
-        float theta = 360f / (float)max;
+        float theta = 360f / max;
 
         for (int i = 0; i < max; i++)
         {

@@ -76,13 +76,12 @@ public class SceneLoadManager : MonoBehaviour, IInputHandler
         // Blocks clicks during every fade. After a fade-in they are unblocked again.
         fadeScreen.raycastTarget = true;
         float delta = 0;
-        float duration = fadeSecond;
 
         while (delta < 1)
         {
             // delta goes from 0 to 1 over fadeSecond seconds. With 0.5 s at 60 fps, each frame
             // adds about 0.033.
-            delta += Time.deltaTime / duration;
+            delta += Time.deltaTime / fadeSecond;
             float alpha = fadeOut ? Mathf.Lerp(0.0f, 1f, delta) : Mathf.Lerp(1f, 0.0f, delta);
             fadeScreen.color = new Color(0f, 0f, 0f, alpha);
             yield return null;
@@ -90,7 +89,7 @@ public class SceneLoadManager : MonoBehaviour, IInputHandler
 
         // Sets the exact final alpha, because delta usually overshoots 1 on the last frame.
         fadeScreen.color = new Color(0f, 0f, 0f, fadeOut ? 1f : 0f);
-        fadeScreen.raycastTarget = fadeOut ? true : false;
+        fadeScreen.raycastTarget = fadeOut;
 
         // Clears the flag so the next fade or scene load can start.
         Fade_Coroutine = null;

@@ -52,7 +52,7 @@ public class Title_GameManager : MonoBehaviour
                             SceneLoadManager.instance.progress *
                             DialogueManager.instance.progress;
 
-            loadingGauge.fillAmount = totalProgress / 1f;
+            loadingGauge.fillAmount = totalProgress;
             text_loadPercent.text = $"{Mathf.RoundToInt(totalProgress * 100)}%";
             yield return null;
         }

@@ -23,7 +23,7 @@ public class UI_CredditController : MonoBehaviour
         {
             // Each frame moves the bar by at most 1. For example, speed 0.1 at 60 fps moves it
             // about 0.0017 per frame, about 10 seconds from top to bottom.
-            scrollbar.value -= Mathf.Clamp01((Time.deltaTime * speed));
+            scrollbar.value -= Mathf.Clamp01(Time.deltaTime * speed);
         }
     }
     public void Button_Exit()

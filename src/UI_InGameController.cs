@@ -17,12 +17,12 @@ public class UI_InGameController : MonoBehaviour
     [SerializeField]
     private GameObject Button_Pause;
     [SerializeField]
-    private UnityEngine.Transform inGame_items;
+    private Transform inGame_items;
     [SerializeField]
     private Transform pause_items;
 
     [SerializeField]
-    private UnityEngine.Sprite synergyLevelSprite;
+    private Sprite synergyLevelSprite;
     
     public TMP_Text text_PlayTime;
 
@@ -81,8 +81,8 @@ public class UI_InGameController : MonoBehaviour
     public void UpdateItemSlots()
     {
         // Weapon
-        Transform weapons = inGame_items.transform.GetChild(0);
-        Transform parts = inGame_items.transform.GetChild(1);
+        Transform weapons = inGame_items.GetChild(0);
+        Transform parts = inGame_items.GetChild(1);
         for (int i = 0; i < DataManager.instance.weaponSlots.Count; i++)
         {
             if (DataManager.instance.weaponSlots[i] is Weapon)
@@ -129,8 +129,8 @@ public class UI_InGameController : MonoBehaviour
 
         // The pause screen keeps its own copy of the slot layout, so the same fill is repeated
         // against pause_items.
-        weapons = pause_items.transform.GetChild(0);
-        parts = pause_items.transform.GetChild(1);
+        weapons = pause_items.GetChild(0);
+        parts = pause_items.GetChild(1);
         for (int i = 0; i < DataManager.instance.weaponSlots.Count; i++)
         {
             if (DataManager.instance.weaponSlots[i] is Weapon)

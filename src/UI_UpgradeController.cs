@@ -284,7 +284,7 @@ public class UI_UpgradeController : MonoBehaviour, IInputHandler
                             weapon.cntLevel++;
                             if (!DataManager.instance.weaponSlots.Contains(weapon))
                             {
-                                DataManager.instance.weaponSlots.Add((Weapon)randomResults[index]);
+                                DataManager.instance.weaponSlots.Add(weapon);
                                 weapon.attackAction?.Invoke();
                             }
                         }
@@ -306,7 +306,7 @@ public class UI_UpgradeController : MonoBehaviour, IInputHandler
                             part.cntLevel++;
                             if (!DataManager.instance.partSlots.Contains(part))
                             {
-                                DataManager.instance.partSlots.Add((Part)randomResults[index]);
+                                DataManager.instance.partSlots.Add(part);
                             }
                             part.onEquipAction?.Invoke();
                             // The nanoBot part also needs the HP recovery coroutine; the null

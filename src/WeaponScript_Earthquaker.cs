@@ -18,7 +18,7 @@ public class WeaponScript_Earthquaker : MonoBehaviour
         ParticleSystem particleSystem = transform.GetComponent<ParticleSystem>();
         // The hit sphere uses the particle shape radius and is centred 0.8 above the object. Every
         // collider on enemyLayer must have an EnemyController.
-        Collider[] cols = Physics.OverlapSphere(transform.transform.position + Vector3.up * 0.8f, particleSystem.shape.radius, enemyLayer);
+        Collider[] cols = Physics.OverlapSphere(transform.position + Vector3.up * 0.8f, particleSystem.shape.radius, enemyLayer);
         if (cols.Length != 0)
         {
             foreach (var col in cols)
