@@ -143,7 +143,7 @@ public class DataManager : MonoBehaviour {
         // follows the owning character's level. A character at level 6 starts the run with its
         // weapon at maxLevel and already in synergy form.
         for (int i = 0; i < 3; i++) {
-            if(characters[i].cntLevel == 6) {
+            if(characters[i].cntLevel == characters[i].maxLevel) {
                 weapons[i].cntLevel = weapons[i].maxLevel;
                 weapons[i].isSynergy = true;
             } else {
