@@ -115,8 +115,7 @@ namespace UnityEngine
         void SendToScripts(string message)
         {
             if (!this || !gameObject.activeInHierarchy) return;
-            foreach (MonoBehaviour mb in gameObject.components.OfType<MonoBehaviour>().ToList())
-                if (mb && mb.enabled && mb.awoken) Engine.Send(mb, message);
+            Engine.SendToScripts(gameObject, message);
         }
     }
 }

@@ -260,9 +260,7 @@ namespace UnityEngine
             var receivers = new List<GameObject> { to.gameObject };
             Rigidbody body = to.attachedRigidbody;
             if (body != null && body.gameObject != to.gameObject) receivers.Add(body.gameObject);
-            foreach (GameObject go in receivers)
-                foreach (MonoBehaviour mb in go.components.OfType<MonoBehaviour>().ToList())
-                    if (mb && mb.enabled && mb.awoken) Engine.Send(mb, message, arg);
+            foreach (GameObject go in receivers) Engine.SendToScripts(go, message, arg);
         }
     }
 }
