@@ -6,6 +6,12 @@ public class EndTests
 {
     static AudioSource Source(string name) => GameObject.Find("DontDestroyObjects/AudioManager/" + name).GetComponent<AudioSource>();
 
+    static void Die()
+    {
+        Play.Player.isInvincible = false;
+        Play.Player.cntHP = 0f;
+    }
+
     [Fact]
     public void Pause_shows_the_stats_and_stops_the_clock_until_continued_and_settings_set_the_volumes()
     {
@@ -46,8 +52,7 @@ public class EndTests
         part.cntLevel = 2;
         data.partSlots.Add(part);
         for (int i = 0; i < 3; i++) data.dropItems[5].onGetItemAction();
-        Play.Player.isInvincible = false;
-        Play.Player.cntHP = 0f;
+        Die();
         Play.Do("wait 0.1");
         Assert.Null(GameObject.Find("VFXs/Bat"));
         Play.Do("wait 1");
@@ -66,8 +71,7 @@ public class EndTests
     {
         Play.ToRun(1, firstGame: true);
         Play.Do("wait 10");
-        Play.Player.isInvincible = false;
-        Play.Player.cntHP = 0f;
+        Die();
         string screen = Play.Do("wait 1", "show");
         Assert.Contains("Panel_Dialogue/Text_Line: 1분도 버티지 못했군요.", screen);
         Assert.Contains("scene: InGameScene", Play.Do("wait 2", "show"));
@@ -90,8 +94,7 @@ public class EndTests
         Assert.Contains("Text_PlayTime: 01:02", Play.Do("wait 2.5", "show"));
         Assert.False(DataManager.instance.isFirstGame);
 
-        EnemyController tank = Object.Instantiate(Prefabs.Tank, Play.Player.transform.position + Play.Player.transform.forward * 3f,
-            Quaternion.identity, GameObject.Find("Enemies").transform).GetComponent<EnemyController>();
+        EnemyController tank = Play.Spawn(Prefabs.Tank, Play.Player.transform.forward * 3f);
         Play.Do("wait 1");
         Assert.Equal(tank.hpValue, tank.hp);
         Play.NoExceptions();
@@ -101,7 +104,7 @@ public class EndTests
     public void At_ten_minutes_every_enemy_dies_and_the_boss_fights_until_its_death_ends_the_run()
     {
         Play.ToRun(1);
-        Transform enemies = GameObject.Find("Enemies").transform;
+        Transform enemies = Play.Enemies;
         Play.Do("wait 3");
         Transform[] before = Play.Children(enemies);
         int drops = GameObject.Find("DropItems").transform.childCount;
@@ -140,8 +143,7 @@ public class EndTests
     {
         Play.ToRun(0);
         DataManager.instance.characters[0].cntLevel = 6;
-        Play.Player.isInvincible = false;
-        Play.Player.cntHP = 0f;
+        Die();
         Play.Do("wait 2", "click Canvas/Button_Start_Brighid", "wait 2");
         Weapon gun = DataManager.instance.weapons[0];
         Assert.Equal((5, true), (gun.cntLevel, gun.isSynergy));

@@ -33,5 +33,11 @@ static class Play
 
     public static PlayerController Player => InGame_GameManager.instance.playerController;
 
+    public static Transform Enemies => GameObject.Find("Enemies").transform;
+
+    /// <summary>An enemy from prefab at offset from the player, under Enemies.</summary>
+    public static EnemyController Spawn(GameObject prefab, Vector3 offset)
+        => Object.Instantiate(prefab, Player.transform.position + offset, Quaternion.identity, Enemies).GetComponent<EnemyController>();
+
     public static void NoExceptions() => Assert.Empty(Engine.Exceptions);
 }

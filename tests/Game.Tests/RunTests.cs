@@ -5,18 +5,13 @@ using Xunit;
 
 public class RunTests
 {
-    static Transform Enemies => GameObject.Find("Enemies").transform;
-
-    static EnemyController Spawn(GameObject prefab, Vector3 offset)
-        => Object.Instantiate(prefab, Play.Player.transform.position + offset, Quaternion.identity, Enemies).GetComponent<EnemyController>();
-
     /// <summary>A run with no waves and no weapon, so that a test places its own enemies.</summary>
     static void QuietRun(int character = 0)
     {
         Play.ToRun(character);
         GameObject.Find("EnemySpawnManager").SetActive(false);
         Play.Player.cntCharacter.defaultWeapon.stopAction();
-        foreach (Transform spawned in Play.Children(Enemies).Concat(Play.Children(GameObject.Find("DropItems").transform)))
+        foreach (Transform spawned in Play.Children(Play.Enemies).Concat(Play.Children(GameObject.Find("DropItems").transform)))
             Object.Destroy(spawned.gameObject);
         Play.Do("wait 0.1");
     }
@@ -42,7 +37,7 @@ public class RunTests
         Assert.Equal("CharSkill_Yi-Hyun", GameObject.Find("Canvas/UI_InGame/Skill/Icon").GetComponent<Image>().sprite.name);
 
         GameObject.Find("EnemySpawnManager").SetActive(false);
-        EnemyController tank = Spawn(Prefabs.Tank, Play.Player.transform.forward * 1.5f);
+        EnemyController tank = Play.Spawn(Prefabs.Tank, Play.Player.transform.forward * 1.5f);
         tank.movementSpeed = 0;
         Play.Do("wait 1.1");
         Assert.True(tank.hp < tank.hpValue);
@@ -68,7 +63,7 @@ public class RunTests
         Assert.True(Vector3.Dot(Play.Player.transform.forward, Vector3.right) > 0.99f);
 
         DataManager.instance.autoTargeting = true;
-        Spawn(Prefabs.Turret, new Vector3(0, 0, -8));
+        Play.Spawn(Prefabs.Turret, new Vector3(0, 0, -8));
         Play.Do("wait 0.5");
         Assert.True(Vector3.Dot(Play.Player.transform.forward, Vector3.back) > 0.99f);
         Play.NoExceptions();
@@ -79,29 +74,29 @@ public class RunTests
     {
         Play.ToRun(0, firstGame: true);
         Play.Do("wait 3");
-        Assert.Contains(Play.Children(Enemies), e => e.name == "Turret_Tutorial(Clone)");
+        Assert.Contains(Play.Children(Play.Enemies), e => e.name == "Turret_Tutorial(Clone)");
         // Slow frames at the ground's edge, where half the spawn ring has no ground: spawns still land.
         Play.Player.cntCharacter.defaultWeapon.stopAction();
-        foreach (Transform enemy in Play.Children(Enemies)) Object.Destroy(enemy.gameObject);
+        foreach (Transform enemy in Play.Children(Play.Enemies)) Object.Destroy(enemy.gameObject);
         Play.Player.transform.position = new Vector3(150f, 0f, 0f);
         Engine.Run(20f, 0.2f);
-        Assert.True(Enemies.childCount >= 15, $"{Enemies.childCount} of 20 spawns");
+        Assert.True(Play.Enemies.childCount >= 15, $"{Play.Enemies.childCount} of 20 spawns");
 
         Play.ToRun(0);
         Play.Player.cntCharacter.defaultWeapon.stopAction();
         Play.Do("wait 2", "set Canvas/DevelopPanel/Slider_Develop_TimeScale 120", "wait 1");
-        Assert.Contains(Play.Children(Enemies), e => e.name == "Turret(Clone)");
-        Assert.Contains(Play.Children(Enemies), e => e.name == "Drone(Clone)");
-        Assert.DoesNotContain(Play.Children(Enemies), e => e.name == "Tank(Clone)");
+        Assert.Contains(Play.Children(Play.Enemies), e => e.name == "Turret(Clone)");
+        Assert.Contains(Play.Children(Play.Enemies), e => e.name == "Drone(Clone)");
+        Assert.DoesNotContain(Play.Children(Play.Enemies), e => e.name == "Tank(Clone)");
         Play.Do("set Canvas/DevelopPanel/Slider_Develop_TimeScale 300", "wait 0.5");
-        Transform tank = Play.Children(Enemies).First(e => e.name == "Tank(Clone)");
+        Transform tank = Play.Children(Play.Enemies).First(e => e.name == "Tank(Clone)");
         float distance = Vector3.Distance(tank.position, Play.Player.transform.position);
         Play.Do("wait 1");
         Assert.True(Vector3.Distance(tank.position, Play.Player.transform.position) < distance - 2f);
 
         QuietRun();
         float hp = Play.Player.cntHP;
-        EnemyController turret = Spawn(Prefabs.Turret, new Vector3(0.5f, 0, 0));
+        EnemyController turret = Play.Spawn(Prefabs.Turret, new Vector3(0.5f, 0, 0));
         Play.Do("wait 0.05");
         Assert.Equal(hp - turret.collisionDamage, Play.Player.cntHP);
         Play.Do("wait 1");
@@ -109,7 +104,7 @@ public class RunTests
 
         UI_InGameController hud = GameObject.Find("Canvas/UI_InGame").GetComponent<UI_InGameController>();
         int kills = hud.killCount;
-        turret = Spawn(Prefabs.Turret, new Vector3(0, 0, 15));
+        turret = Play.Spawn(Prefabs.Turret, new Vector3(0, 0, 15));
         turret.dropItemPrefabs = new System.Collections.Generic.List<GameObject> { Prefabs.DropItems[0] };
         turret.hp = 0;
         Play.Do("wait 0.1");
@@ -124,7 +119,7 @@ public class RunTests
     public void An_enemy_fades_in_flashes_when_hurt_and_keeps_the_stronger_slow_and_one_damage_over_time()
     {
         QuietRun();
-        EnemyController tank = Spawn(Prefabs.Tank, new Vector3(0, 0, 15));
+        EnemyController tank = Play.Spawn(Prefabs.Tank, new Vector3(0, 0, 15));
         Material body = tank.transform.Find("Body").GetComponent<Renderer>().material;
         Play.Do("wait 0.5");
         Assert.InRange(body.GetFloat("_AlphaThreshold"), 0.4f, 0.6f);
@@ -193,7 +188,7 @@ public class RunTests
         PlayerController player = Play.Player;
         Skill skill = player.cntCharacter.skill;
         Weapon weapon = player.cntCharacter.defaultWeapon;
-        EnemyController tank = Spawn(Prefabs.Tank, new Vector3(0, 0, 6));
+        EnemyController tank = Play.Spawn(Prefabs.Tank, new Vector3(0, 0, 6));
         tank.movementSpeed = tank.defaultMovementSpeed = 0.01f;
         Play.Do("key Space", "wait 1");
         Assert.False(skill.canUseSkill);

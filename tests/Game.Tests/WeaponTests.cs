@@ -5,7 +5,6 @@ using Xunit;
 
 public class WeaponTests
 {
-    static Transform Enemies => GameObject.Find("Enemies").transform;
     static int Kills => GameObject.Find("Canvas/UI_InGame").GetComponent<UI_InGameController>().killCount;
 
     /// <summary>
@@ -24,7 +23,7 @@ public class WeaponTests
 
     static void ClearEnemies()
     {
-        for (int i = 0; i < Enemies.childCount; i++) UnityEngine.Object.Destroy(Enemies.GetChild(i).gameObject);
+        foreach (Transform enemy in Play.Children(Play.Enemies)) UnityEngine.Object.Destroy(enemy.gameObject);
     }
 
     /// <summary>
@@ -33,8 +32,7 @@ public class WeaponTests
     /// </summary>
     static EnemyController[] PlaceTargets() => Enumerable.Range(0, 16)
         .Select(i => Quaternion.Euler(0, 45 * i + (i < 8 ? 0 : 22), 0) * Vector3.forward * (i < 8 ? 1.4f : 5f))
-        .Select(offset => UnityEngine.Object.Instantiate(Prefabs.TutorialTurret, Play.Player.transform.position + offset, Quaternion.identity, Enemies))
-        .Select(target => target.GetComponent<EnemyController>()).ToArray();
+        .Select(offset => Play.Spawn(Prefabs.TutorialTurret, offset)).ToArray();
 
     /// <summary>
     /// The weapon (at level 1) or the synergy with that code: its attack and stop actions, as
@@ -135,8 +133,7 @@ public class WeaponTests
     /// <summary>A still enemy of 1000 HP at distance ahead of the player.</summary>
     static EnemyController Target(float distance)
     {
-        EnemyController target = UnityEngine.Object.Instantiate(Prefabs.Turret, Play.Player.transform.position + Vector3.forward * distance,
-            Quaternion.identity, Enemies).GetComponent<EnemyController>();
+        EnemyController target = Play.Spawn(Prefabs.Turret, Vector3.forward * distance);
         target.hp = 1000f;
         return target;
     }
